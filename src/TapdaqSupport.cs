@@ -148,9 +148,11 @@ public class TapdaqSupport : AdSupport
         // Dispatch ad result.
         if (m_onCompleteAction != null)
         {
-            // Failed goes to whichever action was stored by the last successful show call, even if
-            // the error belongs to a different ad type or to a load rather than a show.
-            m_onCompleteAction(AdResult.Failed);
+            // Failed goes to the action stored by the last show call, even if the error belongs to a
+            // different ad type or to a load; the action is dropped once its ad has ended.
+            Action<AdResult> action = m_onCompleteAction;
+            m_onCompleteAction  = null;
+            action(AdResult.Failed);
         }
 
         // Resume music.
@@ -177,8 +179,10 @@ public class TapdaqSupport : AdSupport
         // Dispatch ad result.
         if (m_onCompleteAction != null)
         {
-            // Close is sent before the reload is started, for both ad types.
-            m_onCompleteAction(AdResult.Close);
+            // Close is sent before the reload is started, for both ad types, and ends the ad.
+            Action<AdResult> action = m_onCompleteAction;
+            m_onCompleteAction  = null;
+            action(AdResult.Close);
         }
 
         // Interstitial.

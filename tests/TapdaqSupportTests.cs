@@ -30,6 +30,12 @@ public class TapdaqSupportTests
         ((HashSet<string>)typeof(AdManager).GetField("s_ready", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null)).Clear();
     }
 
+    // Raises the SDK's error for a background load.
+    static void ReloadFails(string adType, string tag)
+    {
+        ((Action<TDAdEvent>)typeof(TDCallbacks).GetField("AdError", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null))(new TDAdEvent(adType, tag));
+    }
+
     [Fact]
     public void StartUpPreloadsWithItsTagsAndNothingWhenOwned()
     {
@@ -58,6 +64,10 @@ public class TapdaqSupportTests
         Assert.True(tapdaq.ShowStaticInterstitial(m_results.Add));
         Assert.Equal(new[] { AdResult.Close }, m_results);
         Assert.True(AdManager.IsInterstitialReadyWithTag("test-interstitial"));
+
+        // A background reload that errors later is no result for the finished ad.
+        ReloadFails("REWARD_AD", "test-hint-rewarded-video");
+        Assert.Equal(new[] { AdResult.Close }, m_results);
 
         ExpireAds();
         Assert.False(tapdaq.ShowStaticInterstitial(m_results.Add));
@@ -90,6 +100,7 @@ public class TapdaqSupportTests
         Assert.True(tapdaq.ShowRewardedVideo(m_results.Add));
         ExpireAds();
         Engine.Step(1f);
+        ReloadFails("INTERSTITIAL", "test-interstitial");
         Assert.Equal(new[] { AdResult.Failed }, m_results);
         Assert.False(m_music.isPlaying);
         Engine.Step(1f);
