@@ -59,7 +59,7 @@ public class EffectsManager : MonoBehaviour
     public ObjectTimer ShowTimer(Vector3 position, float scale, Quaternion rotation, float timeLimit, float timeMax, Action performAction = null)
     {
         // The rotation argument is not used; the prefab's own local rotation is applied instead.
-        GameObject canvas = Instantiate(TimerPrefab, position, TimerPrefab.transform.localRotation) as GameObject;
+        GameObject canvas = Instantiate(TimerPrefab, position, TimerPrefab.transform.localRotation);
         canvas.transform.localScale = new Vector3(scale, scale, scale);
         canvas.gameObject.SetActive(true);
         ObjectTimer timer = canvas.GetComponentInChildren<ObjectTimer>();

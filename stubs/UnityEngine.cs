@@ -35,12 +35,12 @@ namespace UnityEngine
         internal bool m_destroyed;
 
         // Clones a game object with its children and components.
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
+        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
         {
-            GameObject clone = ((GameObject)original).Clone(null);
+            GameObject clone = (original as GameObject).Clone(null);
             clone.transform.position = position;
             clone.transform.localRotation = rotation;
-            return clone;
+            return clone as T;
         }
 
         // Done at the end of the frame; the game's scripts destroy only game objects.
