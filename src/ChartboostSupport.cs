@@ -53,8 +53,6 @@ public class ChartboostSupport : AdSupport
         }
     }
 
-    static System.Action afc;
-
 	void Chartboost_willDisplayVideo (CBLocation obj) {
         Debug.Log("Chartboost_willDisplayVideo");
 	}
