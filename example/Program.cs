@@ -1,5 +1,5 @@
 // The start. Unity would load the game's scripts from a scene; here the host's part is done in code:
-// it builds what the scene holds, calls the jobs as the game does, steps frames and prints what comes back.
+// it builds what the scene holds, calls the scripts as the game does, steps frames and prints what comes back.
 using System;
 using ChartboostSDK;
 using Tapdaq;
