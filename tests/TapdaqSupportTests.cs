@@ -33,7 +33,7 @@ public class TapdaqSupportTests
     // Raises the SDK's error for a background load.
     static void ReloadFails(string adType, string tag)
     {
-        ((Action<TDAdEvent>)typeof(TDCallbacks).GetField("AdError", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null))(new TDAdEvent(adType, tag));
+        typeof(TDCallbacks).GetMethod("Error", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, new object[] { new TDAdEvent(adType, tag) });
     }
 
     [Fact]
